@@ -52,7 +52,7 @@ public class AircraftAttributes : MonoBehaviour{
 		}
 		GameState state = temp.GetComponent<GameState>();
 
-		if (GetComponent<Attributes>().team == TeamColor.RED)
+		if (GetComponent<Attributes>().team == GameState.Team.Red)
 			state.addRed (gameObject);
 		else
 			state.addBlue (gameObject);

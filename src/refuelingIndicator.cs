@@ -77,7 +77,7 @@ public class RefuelingIndicator : MonoBehaviour {
 	/// <param name="point">Point.</param>
 	public static void checkRefuel(GameObject selected, Vector3 point) {
 		ArrayList structures;
-		if (selected.GetComponent<Attributes>().team == Attributes.Team.Red) {
+		if (selected.GetComponent<Attributes>().team == GameState.Team.Red) {
 			structures = state.getRedUnits();
 		} else {
 			structures = state.getBlueUnits();
@@ -110,7 +110,7 @@ public class RefuelingIndicator : MonoBehaviour {
 	/// <param name="point">Point.</param>
 	public static void checkRefuelAndRestock(GameObject selected, Vector3 point) {
 		ArrayList structures;
-		if (selected.GetComponent<Attributes>().team == Attributes.Team.Red) {
+		if (selected.GetComponent<Attributes>().team == GameState.Team.Red) {
 			structures = state.getRedBases();
 		} else {
 			structures = state.getBlueBases();
