@@ -68,7 +68,7 @@ public static class Host
 	}
 
 	// Where the main camera sees a world point, in GUI coordinates (y down); false behind the camera.
-	static bool ScreenPoint (Vector3 world, out float x, out float y)
+	public static bool ScreenPoint (Vector3 world, out float x, out float y)
 	{
 		x = y = 0;
 		Camera camera = Camera.main;

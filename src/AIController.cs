@@ -75,8 +75,9 @@ public class AIController : ScriptableObject {
 				
 				// Example: remaining range 5 and distance 20 give ratio 0.25, a point a quarter of
 				// the way to the target. Lerp clamps the ratio to 1, so the plane never flies past
-				// the target.
-				float ratio = (redAttributes.getRemainingRange()) / distance;
+				// the target. A hair is kept inside the range, so rounding never puts the point
+				// beyond it and rangeCheck never refuses the move.
+				float ratio = (redAttributes.getRemainingRange() - 0.001f) / distance;
 				Vector3 flightLocation = Vector3.Lerp(currentRed.transform.position, closestBlue.transform.position, ratio);
 				redMovement.WaitAndFly(flightLocation);
 			}

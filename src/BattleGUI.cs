@@ -471,9 +471,8 @@ public class BattleGUI : MonoBehaviour {
         
         display += "View Range: " + selected.GetComponent<Attributes>().viewRange + " Miles\n";
         display += "Range: " + Utilities.unityUnitsToMiles(attributes.getRemainingRange()) + " Miles\n";
-        // The text turns red below a quarter of MaxFuel; the converted value is compared, but the
-        // raw fuelRange is the number displayed.
-        if (Utilities.unityUnitsToMiles(attributes.fuelRange) < attributes.MaxFuel * 0.25)
+        // The text turns red below a quarter of MaxFuel; both are in miles already.
+        if (attributes.fuelRange < attributes.MaxFuel * 0.25)
         {
             display += "<color=Red>Fuel: " + attributes.fuelRange + " Miles</color>\n";
         }

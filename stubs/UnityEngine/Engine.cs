@@ -153,8 +153,8 @@ namespace UnityEngine
 			coroutines.RemoveAll (c => c.done);
 			foreach (MonoBehaviour b in Behaviours ())
 				if (!b.destroyed && b.enabled && b.started) Call (b, "LateUpdate");
-			// Two passes, as Unity's events: the input reaches the first, the second is what shows.
-			for (int pass = 0; pass < 2; pass++) {
+			// A click or typed text gets a pass of its own, as Unity's events; the last pass is what shows.
+			for (int pass = GUI.click != null || GUI.typed != null ? 0 : 1; pass < 2; pass++) {
 				GUI.BeginPass ();
 				foreach (MonoBehaviour b in Behaviours ())
 					if (!b.destroyed && b.enabled && b.started) {

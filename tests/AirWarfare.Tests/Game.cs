@@ -33,11 +33,35 @@ public class Game
 	public static Game Battle (string mission, bool hard, params string[] aircraft)
 	{
 		Game game = new Game ();
-		game.Run ("press Single Player", "press " + mission, "press " + (hard ? "Hard" : "Normal"), "press Start");
+		game.Run ("press Single Player", "press " + mission);
+		// Hard is ticked at first; a click on either toggle flips the pair.
+		if (!hard) game.Run ("press Normal");
+		game.Run ("press Start");
 		foreach (string type in aircraft) game.Run ("press " + type, "press Buy");
 		game.Run ("press Start", "frames 5");
 		return game;
 	}
 
 	public static GameState State { get { return GameObject.FindWithTag ("GameController").GetComponent<GameState> (); } }
+
+	public static GameObject Blue (int i) { return (GameObject)State.getBlueUnits ()[i]; }
+
+	public static GameObject Red (int i) { return (GameObject)State.getRedUnits ()[i]; }
+
+	public static void Place (GameObject unit, float x, float z)
+	{
+		unit.transform.position = new Vector3 (x, unit.transform.position.y, z);
+	}
+
+	public static int Count (string text, string part) { return text.Split (part).Length - 1; }
+}
+
+// Rolls that always come out the same, so a hit or a miss can be chosen.
+public class Rolls : System.Random
+{
+	readonly double value;
+
+	public Rolls (double value) { this.value = value; }
+
+	protected override double Sample () { return value; }
 }
