@@ -35,6 +35,8 @@ public static class Host
 		Input.axes["Mouse ScrollWheel"] = delegate { return wheel; };
 		Engine.levels = new List<string> (Levels.buildSettings);
 		Engine.buildLevel = Levels.Build;
+		// A run before this one quits first.
+		if (Engine.objects.Count > 0) Engine.Quit ();
 		foreach (GameObject go in Engine.objects.ToArray ()) Engine.DestroyNow (go);
 		Engine.coroutines.Clear ();
 		Engine.destroyQueue.Clear ();
@@ -194,7 +196,7 @@ public static class Host
 			}
 			break;
 		case "quit":
-			Engine.quit = true;
+			Engine.Quit ();
 			break;
 		default:
 			Console.WriteLine ("unknown command: " + words[0]);
@@ -207,5 +209,6 @@ public static class Host
 		Start (args.Length > 0 ? args[0] : "MainMenu");
 		string line;
 		while (!quit && (line = Console.ReadLine ()) != null) Run (line);
+		Engine.Quit ();
 	}
 }

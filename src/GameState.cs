@@ -41,6 +41,7 @@ public class GameState : MonoBehaviour
 		selectedUnit = null;
 		
 		statTracker = new StatTracker ();
+		replay = new ReplayRecorder ();
 		
 		// Blue always moves first.
 		teamsTurn = Team.Blue;
@@ -179,6 +180,8 @@ public class GameState : MonoBehaviour
 	private void nextTurn ()
 	{
 		statTracker.turnsTaken++;
+		replay.endTurn ();
+		replay.newTurn ();
 		
 		// Only the team whose turn is starting gets its range, shot and move flags reset.
 		if (teamsTurn == Team.Red) {
@@ -377,26 +380,53 @@ public class GameState : MonoBehaviour
 	
 	public void recordShoot (GameObject shooter, GameObject defender, int wepIndex, bool didHit)
 	{
+		replay.recordShoot (shooter, defender, wepIndex, didHit);
 	}
 	
 	public void recordMove (GameObject unit, Vector3 newPosition)
 	{
+		replay.recordMove (unit, newPosition);
 	}
 	
 	public void recordGroup (GameObject unit, GameObject target)
 	{
+		replay.recordGrouping (unit, target);
 	}
 
 	public void recordMission (string title)
 	{
+		replay.recordMission (title);
 	}
 	
 	public void recordRed ()
 	{
+		replay.recordRed (redUnits);
 	}
 	
+	/// <summary>
+	/// Blue is the last part of the setup, so the first turn opens after it.
+	/// </summary>
 	public void recordBlue ()
 	{
+		replay.recordBlue (blueUnits);
+		replay.newTurn ();
+	}
+
+	// The battle ends when the Results screen loads, or when the game quits; the replay closes then.
+	void OnLevelWasLoaded (int level)
+	{
+		if (level == 2) {
+			OnApplicationQuit ();
+		}
+	}
+
+	void OnApplicationQuit ()
+	{
+		if (replay != null) {
+			replay.endTurn ();
+			replay.endXml ();
+			replay = null;
+		}
 	}
 
 

@@ -183,6 +183,14 @@ namespace UnityEngine
 			pendingAwake.Clear ();
 			foreach (MonoBehaviour b in woken) Call (b, "Awake");
 			Network.LevelLoaded ();
+			Broadcast ("OnLevelWasLoaded", levels.IndexOf (level));
+		}
+
+		internal static void Quit ()
+		{
+			if (quit) return;
+			quit = true;
+			Broadcast ("OnApplicationQuit", null);
 		}
 
 		internal static void DestroyNow (Object o)

@@ -54,6 +54,6 @@ namespace UnityEngine
 
 		public static void LoadLevel (int index) { Engine.pendingLevel = Engine.levels[index]; }
 
-		public static void Quit () { Engine.quit = true; }
+		public static void Quit () { Engine.Quit (); }
 	}
 }

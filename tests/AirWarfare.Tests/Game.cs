@@ -10,6 +10,14 @@ public class Game
 {
 	readonly StringWriter output = new StringWriter ();
 
+	// Replays go to a profile folder of the tests' own.
+	public static readonly string SavedGames = Path.Combine (Path.GetTempPath (), "airwarfare-tests", "\\Saved Games");
+
+	static Game ()
+	{
+		Environment.SetEnvironmentVariable ("USERPROFILE", Path.Combine (Path.GetTempPath (), "airwarfare-tests") + "/");
+	}
+
 	public Game (string level = "MainMenu")
 	{
 		Console.SetOut (output);
