@@ -56,6 +56,12 @@ public class InputManager : MonoBehaviour {
                 
             }
         }
+
+        // A right click on another own aircraft or on a group joins the selected aircraft to it.
+        if (!(Input.mousePosition.y < gui.barHeight) && selected != null && Input.GetMouseButtonDown(1))
+        {
+            Group();
+        }
 	}
 
 
