@@ -38,7 +38,7 @@ namespace UnityEngine
 		// What the host hands the GUI for this frame: a click (in GUI coordinates) and typed text.
 		internal static Vector2? click;
 		internal static string typed;
-		static bool clickTaken;
+		static bool clickTaken, fieldClicked;
 		static int textFields, focused = -1;
 		static Stack<Vector2> offsets = new Stack<Vector2> ();
 
@@ -46,7 +46,7 @@ namespace UnityEngine
 		{
 			controls = new List<GUIControl> ();
 			tooltip = string.Empty;
-			clickTaken = false;
+			clickTaken = fieldClicked = false;
 			textFields = 0;
 		}
 
@@ -58,7 +58,7 @@ namespace UnityEngine
 
 		internal static void EndPass ()
 		{
-			if (click != null && !clickTaken) focused = -1;
+			if (click != null && !fieldClicked) focused = -1;
 			lastControls = controls;
 			click = null;
 			typed = null;
@@ -129,7 +129,10 @@ namespace UnityEngine
 				typed = null;
 				changed = true;
 			}
-			if (Record ("TextField", position, text, true, index == focused)) focused = index;
+			if (Record ("TextField", position, text, true, index == focused)) {
+				focused = index;
+				fieldClicked = true;
+			}
 			return text;
 		}
 
