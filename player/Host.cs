@@ -2,13 +2,16 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
+using System.Diagnostics;
 using System.IO;
+using System.Threading;
 using UnityEngine;
 
 public static class Host
 {
 	static Vector2 mouseDelta;
 	static float wheel;
+	static Stopwatch clock = Stopwatch.StartNew ();
 
 	// What Windows gives the game: a profile folder with Saved Games in it.
 	static void Profile ()
@@ -37,6 +40,7 @@ public static class Host
 		Engine.buildLevel = Levels.Build;
 		// A run before this one quits first.
 		if (Engine.objects.Count > 0) Engine.Quit ();
+		Network.Disconnect ();
 		foreach (GameObject go in Engine.objects.ToArray ()) Engine.DestroyNow (go);
 		Engine.coroutines.Clear ();
 		Engine.destroyQueue.Clear ();
@@ -52,6 +56,9 @@ public static class Host
 	// One frame with this input; the buttons and keys are let go after it.
 	static void Frame ()
 	{
+		// Connected, a frame takes 5 ms at least, so that "until" waits a while for the other player.
+		while ((Network.isServer || Network.isClient) && clock.ElapsedMilliseconds < 5) Thread.Sleep (1);
+		clock.Restart ();
 		Engine.Frame ();
 		Array.Clear (Input.buttonsDown, 0, 3);
 		Array.Clear (Input.buttons, 0, 3);

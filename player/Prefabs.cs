@@ -131,7 +131,7 @@ public static class Prefabs
 		foreach (GameState.Team team in new GameState.Team[] { GameState.Team.Blue, GameState.Team.Red }) {
 			Aircraft (team, "Fighter", 3000000, 900, 360, 120, 60, 0.8f, new GameObject[] { missile, gun }, new int[] { 2, 10 });
 			Aircraft (team, "Bomber", 5000000, 600, 480, 90, 48, 0.6f, new GameObject[] { bomb, gun }, new int[] { 4, 6 });
-			Aircraft (team, "Tanker", 2000000, 600, 900, 60, 48, 0.9f, new GameObject[0], new int[0]);
+			Aircraft (team, "Tanker", 2000000, 600, 900, 60, 48, 1, new GameObject[0], new int[0]);
 			Ground (team, "Airfield", "Ground Airfield", null);
 			Ground (team, "Command", "Ground C&C", null);
 			Ground (team, "SAM", "Ground SAM", sam);

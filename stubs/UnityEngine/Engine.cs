@@ -166,6 +166,7 @@ namespace UnityEngine
 			Object[] queue = destroyQueue.ToArray ();
 			destroyQueue.Clear ();
 			foreach (Object o in queue) DestroyNow (o);
+			Network.levelReady = true;
 			if (pendingLevel != null) LoadNow ();
 		}
 
