@@ -5,7 +5,7 @@ public static class Levels
 {
 	public static readonly string[] buildSettings = { "MainMenu", "Battle", "Results", "MissionEditor", "ReplayViewer" };
 
-	static T Add<T> (GameObject go) where T : Component { return go.AddComponent<T> (); }
+	static T Add<T> (GameObject go) where T : Component { return Prefabs.Add<T> (go); }
 
 	static GUISkin Skin ()
 	{
@@ -13,13 +13,6 @@ public static class Levels
 		skin.customStyles = new GUIStyle[5];
 		for (int i = 0; i < 5; i++) skin.customStyles[i] = new GUIStyle ();
 		return skin;
-	}
-
-	static Texture2D Blank (string name)
-	{
-		Texture2D t = new Texture2D (64, 64);
-		t.name = name;
-		return t;
 	}
 
 	static GameObject Indicator (string name, bool shown)
@@ -46,7 +39,7 @@ public static class Levels
 			Add<NetworkManager> (menu);
 			MainMenuGUI gui = Add<MainMenuGUI> (menu);
 			gui.mySkin = Skin ();
-			gui.howToTextures = new Texture2D[] { Blank ("How To Play 1"), Blank ("How To Play 2"), Blank ("How To Play 3") };
+			gui.howToTextures = new Texture2D[] { Prefabs.Blank ("How To Play 1"), Prefabs.Blank ("How To Play 2"), Prefabs.Blank ("How To Play 3") };
 			Add<ReadXML> (menu);
 			break;
 		case "Battle":
@@ -66,11 +59,11 @@ public static class Levels
 			Add<Camera> (camera);
 			BattleGUI battleGui = Add<BattleGUI> (camera);
 			battleGui.skin = Skin ();
-			battleGui.mapDotBlue = Blank ("Map Dot Blue");
-			battleGui.mapDotRed = Blank ("Map Dot Red");
-			battleGui.mapDotSelected = Blank ("Map Dot Selected");
-			battleGui.attack_Cursor = Blank ("Attack Cursor");
-			battleGui.join_Cursor = Blank ("Join Cursor");
+			battleGui.mapDotBlue = Prefabs.Blank ("Map Dot Blue");
+			battleGui.mapDotRed = Prefabs.Blank ("Map Dot Red");
+			battleGui.mapDotSelected = Prefabs.Blank ("Map Dot Selected");
+			battleGui.attack_Cursor = Prefabs.Blank ("Attack Cursor");
+			battleGui.join_Cursor = Prefabs.Blank ("Join Cursor");
 			battleGui.moveCursor = moveCursor;
 			Add<ViewMovement> (camera).target = target.transform;
 			Add<InputManager> (camera);

@@ -6,7 +6,7 @@ public static class Prefabs
 {
 	static bool made;
 
-	static T Add<T> (GameObject go) where T : Component { return go.AddComponent<T> (); }
+	internal static T Add<T> (GameObject go) where T : Component { return go.AddComponent<T> (); }
 
 	// A child that carries a renderer, as every unit's model does.
 	internal static GameObject Child (GameObject parent, string name)
@@ -23,7 +23,8 @@ public static class Prefabs
 		return go;
 	}
 
-	static Texture2D Blank (string name)
+	// A blank placeholder for the art.
+	internal static Texture2D Blank (string name)
 	{
 		Texture2D t = new Texture2D (64, 64);
 		t.name = name;
