@@ -95,6 +95,7 @@ namespace UnityEngine
 		static List<byte[]> buffered = new List<byte[]> (), inbox = new List<byte[]> ();
 		static List<Owned> owned = new List<Owned> ();
 		static HashSet<int> known = new HashSet<int> ();
+		static byte[] chunk = new byte[65536];
 		static string pendingEvent;
 		internal static int port;
 		// A level counts as loaded once its first frame has run, its scripts started.
@@ -360,7 +361,6 @@ namespace UnityEngine
 		{
 			try {
 				NetworkStream stream = p.client.GetStream ();
-				byte[] chunk = new byte[65536];
 				while (stream.DataAvailable) {
 					int n = stream.Read (chunk, 0, chunk.Length);
 					if (n == 0) break;
