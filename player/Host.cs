@@ -184,7 +184,8 @@ public static class Host
 			int last = rest.LastIndexOf (' ');
 			if (last > 0 && int.TryParse (rest.Substring (last + 1), out limit)) text = rest.Substring (0, last);
 			else limit = 3000;
-			for (int i = 0; Control (text) == null; i++) {
+			// At least one frame runs first, so that the last command's frame is not taken for an answer.
+			for (int i = 0; i == 0 || Control (text) == null; i++) {
 				if (i == limit || quit) {
 					Console.WriteLine ("until: timed out");
 					break;

@@ -59,7 +59,8 @@ public class AircraftMovement : MonoBehaviour {
 		// Levelling first means range and fuel are measured in the horizontal plane at the plane's
 		// current height.
 		point = Level(point);
-		if(rangeCheck(point) && !attributes.hasMoved){
+		bool flown = rangeCheck(point) && !attributes.hasMoved;
+		if(flown){
 			// Waits for the turn to finish before translating, so the plane never moves sideways
 			// while still rotating.
 			yield return StartCoroutine("TurnTo", point);
@@ -71,12 +72,13 @@ public class AircraftMovement : MonoBehaviour {
 		isMoving = false;
 
 		GameState state = GameObject.FindWithTag("GameController").GetComponent<GameState>();
-		// The move is recorded even when the range check failed or the unit had already moved, so
-		// the recorded point may differ from where the unit is.
-		state.recordMove(gameObject, point);
+		// Only a move that is flown is recorded, and only there can the unit refuel or restock.
+		if(flown){
+			state.recordMove(gameObject, point);
+		}
 		
 		// Tankers are excluded so a tanker cannot refuel or restock itself at its own position.
-		if(!gameObject.CompareTag("Air Tanker")){
+		if(flown && !gameObject.CompareTag("Air Tanker")){
 			RefuelingIndicator.checkRefuel(gameObject, point);
 			RefuelingIndicator.checkRefuelAndRestock(gameObject, point);
 		}

@@ -24,9 +24,10 @@ public class AircraftShoot : MonoBehaviour {
 			return;
 		}
 		Vector3 targetPos = target.transform.position;
-		// Height is fixed at 15 so range is measured horizontally.
+		// Height is fixed at 15 so range is measured horizontally; the range is in miles, the
+		// distance in units.
 		targetPos.y = 15;
-		if(Vector3.Distance(transform.position, targetPos) > weps.getWeaponRange(weaponIndex)){
+		if(Vector3.Distance(transform.position, targetPos) > Utilities.milesToUnityUnits(weps.getWeaponRange(weaponIndex))){
 			return;
 		}
 		GameObject bullet = (GameObject)Instantiate((Object)weps.weapons[weaponIndex], transform.position, transform.rotation);

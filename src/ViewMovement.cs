@@ -65,12 +65,12 @@ public class ViewMovement : MonoBehaviour
 		// not tilt vertical panning.
 		Vector3 vertAlignedRightVector = Vector3.Cross(transform.TransformDirection(Vector3.right), Vector3.up);
 
+		// The distance is taken before the target and the camera are moved, so the orbit radius
+		// stays the same while the camera follows the moved target.
+		float distance = Vector3.Distance(transform.position, target.transform.position);
+
 		target.transform.Translate(transform.TransformDirection(Vector3.right * horizontal * translateSpeed * Time.deltaTime));
 		target.transform.Translate(vertAlignedRightVector * vertical * translateSpeed * Time.deltaTime);
-
-		// The distance is taken before the camera is moved, so the orbit radius stays the same
-		// while the camera follows the moved target.
-		float distance = Vector3.Distance(transform.position, target.transform.position);
 
 		Quaternion quaternion = Quaternion.Euler(y, x, 0f);
 		Vector3 vector = quaternion * new Vector3(0f, 0f, -distance) + target.position;

@@ -110,6 +110,11 @@ public class CombatTests
 	{
 		GameObject fighter, enemy;
 		Game game = Armed (0.99, out fighter, out enemy);
+		Game.Place (enemy, 20, -10);
+		game.Run ("clickon " + enemy.name, "frames 60");
+		Assert.Equal (2, fighter.GetComponent<AircraftWeapons> ().ammo[0]);
+		Assert.False (fighter.GetComponent<AircraftAttributes> ().hasShot);
+		Game.Place (enemy, -14, -10);
 		game.Run ("key Escape", "frames 1");
 		Assert.False (GameObject.Find ("Weapon Range").renderer.enabled);
 		Assert.Equal (-1, Camera.main.GetComponent<BattleGUI> ().buttonSelection);
@@ -184,7 +189,10 @@ public class RuleTests
 		a.fuelRange = 100;
 		fighter.GetComponent<AircraftWeapons> ().ammo[0] = 0;
 		game.Run ("press End Turn", "until End Turn", "frames 100");
-		game.Run ("clickon " + fighter.name, "press Move", "clickat -24 -22", "frames 150");
+		game.Run ("clickon " + fighter.name, "press Move", "clickat -30 -30", "frames 150");
+		Assert.Equal (100, a.fuelRange, 3);
+		Assert.Equal (0, fighter.GetComponent<AircraftWeapons> ().ammo[0]);
+		game.Run ("press Move", "clickat -24 -22", "frames 150");
 		Assert.Equal (360, a.fuelRange, 3);
 		Assert.Equal (2, fighter.GetComponent<AircraftWeapons> ().ammo[0]);
 	}
@@ -222,7 +230,7 @@ public class EndTests
 		Assert.Equal ("Win", GameObject.Find ("Results").GetComponent<AudioSource> ().clip.name);
 		game.Run ("press Main Menu", "frames 2", "press Single Player", "press Training Sortie", "press Start", "press Fighter", "press Buy", "press Start", "frames 5");
 		GameObject fighter = Game.Blue (0);
-		game.Run ("clickon " + fighter.name, "press Move", "clickat -20 -10", "frames 150", "key F", "frames 1", "until End Turn 2000");
+		game.Run ("clickon " + fighter.name, "press Move", "clickat -20 -10", "frames 150", "key F", "until End Turn 2000");
 		Assert.InRange (fighter.transform.position.z, -11, -9);
 		Assert.False (fighter.GetComponent<AircraftAttributes> ().hasMoved);
 		Assert.DoesNotContain ("until: timed out", game.Log);
@@ -284,6 +292,7 @@ public class EndTests
 		Transform target = GameObject.Find ("Camera Target").transform, camera = Camera.main.transform;
 		game.Run ("key W 10", "key D 10");
 		Assert.Equal (new Vector3 (-5, 0, -5), target.position);
+		Assert.Equal (75, Vector3.Distance (camera.position, target.position), 2);
 		game.Run ("hover 0 300", "hover 640 360");
 		Assert.Equal (-7, target.position.x, 3);
 		float yaw = camera.rotation.eulerAngles.y;
@@ -295,6 +304,6 @@ public class EndTests
 		game.Run ("scroll 1");
 		Assert.Equal (distance - 30, Vector3.Distance (camera.position, target.position), 2);
 		game.Run ("scroll -5", "scroll -4");
-		Assert.Equal (distance + 90, Vector3.Distance (camera.position, target.position), 2);
+		Assert.Equal (distance + 120, Vector3.Distance (camera.position, target.position), 2);
 	}
 }

@@ -15,7 +15,7 @@ public class ReplayTests
 		UnityEngine.Random.generator = new Rolls (0.99);
 		game.Run ("clickon " + fighter.name, "press Move", "clickat -20 -10", "frames 150");
 		game.Run ("press Missile", "clickon " + enemy.name, "frames 60");
-		game.Run ("clickon " + tanker.name, "press Move", "clickat -15 -20", "frames 150");
+		game.Run ("clickon " + tanker.name, "press Move", "clickat -40 -40", "frames 5", "press Move", "clickat -15 -20", "frames 150");
 		game.Run ("press End Turn", "frames 1", "until End Turn", "frames 100", "key P", "press End Game", "frames 2");
 		string file = Directory.GetFiles (Game.SavedGames, "Mission@*.xml").OrderBy (f => File.GetLastWriteTimeUtc (f)).Last ();
 		Assert.Matches (@"Mission@\d\d-\d\d-\d{4}_\d\d-\d\d\.xml$", file);
