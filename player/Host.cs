@@ -117,6 +117,8 @@ public static class Host
 		return null;
 	}
 
+	static float Float (string word) { return float.Parse (word, CultureInfo.InvariantCulture); }
+
 	static int Count (string[] words, int index, int otherwise)
 	{
 		return words.Length > index ? int.Parse (words[index]) : otherwise;
@@ -140,7 +142,7 @@ public static class Host
 			break;
 		case "click":
 		case "rclick":
-			Click (words[0] == "click" ? 0 : 1, float.Parse (words[1], CultureInfo.InvariantCulture), float.Parse (words[2], CultureInfo.InvariantCulture));
+			Click (words[0] == "click" ? 0 : 1, Float (words[1]), Float (words[2]));
 			break;
 		case "clickon":
 		case "rclickon":
@@ -149,15 +151,15 @@ public static class Host
 			else Click (words[0] == "clickon" ? 0 : 1, x, y);
 			break;
 		case "clickat":
-			if (ScreenPoint (new Vector3 (float.Parse (words[1], CultureInfo.InvariantCulture), 0, float.Parse (words[2], CultureInfo.InvariantCulture)), out x, out y)) Click (0, x, y);
+			if (ScreenPoint (new Vector3 (Float (words[1]), 0, Float (words[2])), out x, out y)) Click (0, x, y);
 			else Console.WriteLine ("clickat: the camera does not see that point");
 			break;
 		case "hover":
-			Input.mousePosition = new Vector3 (float.Parse (words[1], CultureInfo.InvariantCulture), Screen.height - float.Parse (words[2], CultureInfo.InvariantCulture), 0);
+			Input.mousePosition = new Vector3 (Float (words[1]), Screen.height - Float (words[2]), 0);
 			Frame ();
 			break;
 		case "drag":
-			mouseDelta = new Vector2 (float.Parse (words[1], CultureInfo.InvariantCulture), -float.Parse (words[2], CultureInfo.InvariantCulture));
+			mouseDelta = new Vector2 (Float (words[1]), -Float (words[2]));
 			Input.mousePosition = Input.mousePosition + (Vector3)mouseDelta;
 			Input.buttons[1] = true;
 			Frame ();
@@ -175,11 +177,11 @@ public static class Host
 			}
 			break;
 		case "scroll":
-			wheel = float.Parse (words[1], CultureInfo.InvariantCulture);
+			wheel = Float (words[1]);
 			Frame ();
 			break;
 		case "until":
-			int limit = 3000;
+			int limit;
 			string text = rest;
 			int last = rest.LastIndexOf (' ');
 			if (last > 0 && int.TryParse (rest.Substring (last + 1), out limit)) text = rest.Substring (0, last);
