@@ -47,7 +47,6 @@ namespace UnityEngine
 			if (original == null) throw new ArgumentException ("The Object you want to instantiate is null.");
 			GameObject source = original as GameObject ?? ((Component)original).gameObject;
 			GameObject clone = Engine.Clone (source);
-			clone.transform.parent = null;
 			if (original is Component) return clone.GetComponent (original.GetType ());
 			return clone;
 		}
