@@ -52,24 +52,28 @@ public class AIController : ScriptableObject {
 			//No visible blue, flee to first blue base
 			if(closestBlue == null){
 				firstBlueBase = (GameObject)state.getBlueBases()[0];
-				float ratioAgain = (redAttributes.getRemainingRange()) / distance;
+				// The ratio is taken of the distance to the base, a hair inside the range as below.
+				distance = Vector3.Distance(currentRed.transform.position, firstBlueBase.transform.position);
+				float ratioAgain = (redAttributes.getRemainingRange() - 0.001f) / distance;
 				Vector3 flightLocation = Vector3.Lerp(currentRed.transform.position, firstBlueBase.transform.position, ratioAgain);
 				redMovement.WaitAndFly(flightLocation);
 				continue;
 			}
 
-			//Determines if unit has a missile
+			//Determines if unit has a missile, and the first weapon that reaches
+			int weaponIndex = 0;
 			for(int i=0; i<(currentRed.GetComponent<AircraftWeapons>().weapons).Length; i++)
 			{
-				if(distance <= Utilities.milesToUnityUnits(currentRed.GetComponent<AircraftWeapons>().weapons[0].GetComponent<WeaponAttributes>().effectiveRange))
+				if(!hasMissile && distance <= Utilities.milesToUnityUnits(currentRed.GetComponent<AircraftWeapons>().weapons[i].GetComponent<WeaponAttributes>().effectiveRange))
 				{
 					hasMissile = true;
+					weaponIndex = i;
 				}
 			}
 
 			if(hasMissile) { //if has closets and can fire, fire
 
-				GameState.instance.StartCoroutine(ShootMissile(currentRed, closestBlue));
+				GameState.instance.StartCoroutine(ShootMissile(currentRed, closestBlue, weaponIndex));
 				GameState.instance.StartCoroutine(DoLast());
 			} else{ //else fly toward closest with attributes
 				
@@ -86,13 +90,13 @@ public class AIController : ScriptableObject {
 	}
 	
 	
-	IEnumerator ShootMissile(GameObject red, GameObject blue)
+	IEnumerator ShootMissile(GameObject red, GameObject blue, int weaponIndex)
 	{
 		Utilities.coroutinesRunning++;
 		isFiring = true;
 		// Waiting on the nested coroutine means the turn finishes before combat begins.
 		yield return GameState.instance.StartCoroutine(redMovement.TurnTo(blue.transform.position));
-		state.combat.beginCombat(red, blue,0);
+		state.combat.beginCombat(red, blue, weaponIndex);
 		isFiring = false;
 		Utilities.coroutinesRunning--;
 	}

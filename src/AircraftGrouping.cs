@@ -50,6 +50,7 @@ public class AircraftGrouping : MonoBehaviour {
 			return;
 		groupedUnits.Remove (obj);		// remove unit from list of planes in group 
 		obj.GetComponent<AircraftAttributes> ().isGrouped = false;
+		obj.collider.enabled = true;	// clickable and hittable again, as before addUnit
 		foreach (Transform child in obj.transform) // make plane appear again by enabling render component
 			child.renderer.enabled = true;
 		updateMovement (); // update movement fields after grouping

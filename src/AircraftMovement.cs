@@ -10,6 +10,8 @@ public class AircraftMovement : MonoBehaviour {
 	private AircraftAttributes attributes;
 	private GameObject aircraft;
 	private bool isMoving;
+	// TurnTo and MoveTo coroutines of this plane that have counted themselves and not yet ended.
+	private int movesRunning;
 	private Vector3 newPoint;
 	private float turnSpeed = 8f, moveSpeed = 3f;
 	
@@ -51,16 +53,20 @@ public class AircraftMovement : MonoBehaviour {
 	*/
 	public IEnumerator Fly(Vector3 point){
 		Utilities.coroutinesRunning = Utilities.coroutinesRunning+1;
-		// Stopping by string name only cancels coroutines that were started by name, which is how
-		// TurnTo and MoveTo are started here.
-		StopCoroutine("TurnTo");
-		StopCoroutine("MoveTo");
 			
 		// Levelling first means range and fuel are measured in the horizontal plane at the plane's
 		// current height.
 		point = Level(point);
 		bool flown = rangeCheck(point) && !attributes.hasMoved;
 		if(flown){
+			// Only an order that is flown stops the running turn or move, so a refused one never
+			// halts the plane midway. A stopped coroutine never reaches its own decrement, so its
+			// count is given back here. Stopping by string name only cancels coroutines that were
+			// started by name, which is how TurnTo and MoveTo are started here.
+			Utilities.coroutinesRunning = Utilities.coroutinesRunning-movesRunning;
+			movesRunning = 0;
+			StopCoroutine("TurnTo");
+			StopCoroutine("MoveTo");
 			// Waits for the turn to finish before translating, so the plane never moves sideways
 			// while still rotating.
 			yield return StartCoroutine("TurnTo", point);
@@ -89,17 +95,26 @@ public class AircraftMovement : MonoBehaviour {
 	public IEnumerator Group(GameObject obj){
 		Utilities.coroutinesRunning = Utilities.coroutinesRunning+1;
 		isMoving = true;
-		StopCoroutine("TurnTo");
-		StopCoroutine("MoveTo");
 		Vector3 point = obj.transform.position;
 
 		point = Level(point);
-		if(rangeCheck(point) && !attributes.hasMoved){
+		bool flown = rangeCheck(point) && !attributes.hasMoved;
+		if(flown){
+			// As in Fly, only a flown order stops the running turn or move, and gives back its count.
+			Utilities.coroutinesRunning = Utilities.coroutinesRunning-movesRunning;
+			movesRunning = 0;
+			StopCoroutine("TurnTo");
+			StopCoroutine("MoveTo");
 			yield return StartCoroutine("TurnTo", point);
 			onMovement(point);
 			attributes.hasMoved = true;
 		}
 		isMoving = false;
+		// A plane that did not fly to obj is neither grouped with it nor refuelled there.
+		if(!flown){
+			Utilities.coroutinesRunning = Utilities.coroutinesRunning-1;
+			yield break;
+		}
 
 		GameState state = GameObject.FindWithTag("GameController").GetComponent<GameState>();
 		AircraftGrouping airGroup;
@@ -156,6 +171,7 @@ public class AircraftMovement : MonoBehaviour {
 	//Movement coroutine call
 	private IEnumerator MoveTo(Vector3 point){
 		Utilities.coroutinesRunning = Utilities.coroutinesRunning+1;
+		movesRunning++;
 
 		// Lerp covers a fraction of the remaining gap each frame, so the plane slows near the
 		// point; the 0.5 unit threshold stops the loop because Lerp never reaches the point
@@ -166,11 +182,13 @@ public class AircraftMovement : MonoBehaviour {
 		}
 
 		Utilities.coroutinesRunning = Utilities.coroutinesRunning-1;
+		movesRunning--;
 	}
 	
 	//Turn coroutine call
 	public IEnumerator TurnTo(Vector3 point){
 		Utilities.coroutinesRunning = Utilities.coroutinesRunning+1;
+		movesRunning++;
 		// The target rotation is found by briefly looking at the point and then restoring the
 		// start rotation, so the turn can be animated from where the plane was.
 		Quaternion startAngles = transform.rotation;
@@ -187,6 +205,7 @@ public class AircraftMovement : MonoBehaviour {
 			yield return null;
 		}
 		Utilities.coroutinesRunning = Utilities.coroutinesRunning-1;
+		movesRunning--;
 	}
 	//Keeps the planes flat during translation
 	private void Flatten(Transform t){

@@ -100,11 +100,16 @@ public class BattleGUI : MonoBehaviour {
         }
         state = GameObject.FindWithTag("GameController").GetComponent<GameState>();
         battleNet = GameObject.FindWithTag("GameController").GetComponent<BattleNetworking>();
-        // This handler is never removed, so GameState keeps a reference to this component after it
-        // is destroyed.
+        // OnDestroy removes this handler, so GameState keeps no reference to this component after
+        // it is destroyed.
         GameState.OnSelectionChanged += new GameState.SelectionChanged(OnSelectionChanged);
         weaponDistanceIndicator = FindObjectOfType<WeaponDistanceIndicator>();
 	}
+
+    void OnDestroy()
+    {
+        GameState.OnSelectionChanged -= new GameState.SelectionChanged(OnSelectionChanged);
+    }
 
     void Update()
     {

@@ -67,11 +67,16 @@ public class FogOfWar : MonoBehaviour {
 
     void setObjectVisible(GameObject obj)
     {
-        // Only the direct children's renderers are turned back on, while setObjectInvisible hides
-        // the whole tree and the root too.
+        // The whole tree and the root are turned back on, as setObjectInvisible hides them, and
+        // an object without a renderer is passed over.
+        if (obj.transform.renderer != null)
+        {
+            obj.transform.renderer.enabled = true;
+        }
+
         foreach (Transform child in obj.transform)
         {
-            child.renderer.enabled = true;
+            setObjectVisible(child.gameObject);
         }
     }
 }

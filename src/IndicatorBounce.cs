@@ -15,6 +15,12 @@ public class IndicatorBounce : MonoBehaviour {
         GameState.OnSelectionChanged += new GameState.SelectionChanged(OnSelectionChanged);
     }
 
+    // The static event would otherwise keep calling this component after it is destroyed.
+    void OnDestroy()
+    {
+        GameState.OnSelectionChanged -= new GameState.SelectionChanged(OnSelectionChanged);
+    }
+
     void Update()
     {
         if (selected != null)

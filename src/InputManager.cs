@@ -15,6 +15,12 @@ public class InputManager : MonoBehaviour {
         state = GameObject.FindWithTag("GameController").GetComponent<GameState>();
         GameState.OnSelectionChanged += new GameState.SelectionChanged(OnSelectionChanged);
 	}
+
+    // The static event would otherwise keep calling this component after it is destroyed.
+    void OnDestroy()
+    {
+        GameState.OnSelectionChanged -= new GameState.SelectionChanged(OnSelectionChanged);
+    }
     
 	void Update () {
 
@@ -101,10 +107,12 @@ public class InputManager : MonoBehaviour {
 
     private IEnumerator TurnAndShoot(GameObject target, int weaponIndex)
     {
-        // The counter stays raised while the aircraft turns, until the combat starts.
+        // The counter stays raised while the aircraft turns, until the combat starts. The aircraft
+        // that turns is the attacker, even if the selection changes meanwhile.
         Utilities.coroutinesRunning++;
+        GameObject attacker = selected;
         yield return StartCoroutine(mov.TurnTo(target.transform.position));
-        state.combat.beginCombat(selected, target, weaponIndex);
+        state.combat.beginCombat(attacker, target, weaponIndex);
         Utilities.coroutinesRunning--;
     }
 

@@ -219,6 +219,8 @@ public class MainMenuGUI : MonoBehaviour {
 			}
 			i+=55;
 		}
+		// The next frame's scroll view holds the Refresh row and every listed host.
+		scrollAreaHeight = i;
 		GUI.EndScrollView();
 		if (selectedMission != null) {
 			GUI.BeginGroup(new Rect(Screen.width/2, 0, Screen.width/2, Screen.height));
@@ -498,9 +500,9 @@ public class MainMenuGUI : MonoBehaviour {
 		} else {
 			budget = Mission.info.blueBudget;
 		}
-		// The price is deducted only when it is below the budget, so the uint subtraction that
+		// The price is deducted only when it is within the budget, so the uint subtraction that
 		// follows cannot wrap.
-		if (unit.GetComponent<AircraftAttributes>().price < budget) {
+		if (unit.GetComponent<AircraftAttributes>().price <= budget) {
 			// deduct amount previously set
 			if (Network.isClient) {
 				Mission.info.redBudget -= (uint)unit.GetComponent<AircraftAttributes>().price;

@@ -55,7 +55,8 @@ public static class Mission{
             if(i == 1 || i == 4) path = "Air/";
 
             string values = tokens[i];
-            List<string> objects = new List<string>(values.Split('|'));
+            // An empty line, such as a side with no SAMs, holds no names at all.
+            List<string> objects = new List<string>(values.Split(new char[] { '|' }, System.StringSplitOptions.RemoveEmptyEntries));
 
             foreach(string obj in objects) {
 
@@ -144,7 +145,7 @@ public static class Mission{
 
         // Removes the trailing '|'. When the list is empty, LastIndexOf returns -1, so there is
         // nothing to remove.
-        if (result.LastIndexOf('|') != 0)
+        if (result.LastIndexOf('|') != -1)
         {
             result = result.Remove(result.LastIndexOf('|'));
         }

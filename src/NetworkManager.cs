@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Collections;
 
 /* Class that provides all the networking functions
  * 
@@ -109,7 +110,7 @@ public class NetworkManager : MonoBehaviour {
  * one that makes sure levels are loaded correctly
  */
 	[RPC]
-	public void LoadLevel( string level, int levelPrefix )
+	public IEnumerator LoadLevel( string level, int levelPrefix )
 	{
 		lastLevelPrefix = levelPrefix;
 		// Sending and incoming messages are paused before the prefix changes and the level loads.
@@ -119,6 +120,12 @@ public class NetworkManager : MonoBehaviour {
 		Network.isMessageQueueRunning = false;
 		Network.SetLevelPrefix(levelPrefix);
 		Application.LoadLevel(level);
+		// The level is loaded at the end of this frame, so the new scene is there two frames on;
+		// then sending and the message queue run again.
+		yield return null;
+		yield return null;
+		Network.isMessageQueueRunning = true;
+		Network.SetSendingEnabled(0, true);
 		// After the load every object gets OnNetworkLoadedLevel. Objects without that method are
 		// skipped.
 		foreach (GameObject go in FindObjectsOfType(typeof(GameObject)))

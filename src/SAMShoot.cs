@@ -48,9 +48,8 @@ public class SAMShoot : MonoBehaviour {
 					enemyClose = unit;
 				}
 			}
-			// Only fires when the hit chance is above 33 percent; the ammo field is not checked
-			// here.
-			if(enemyClose != null && Combat.chanceToHit(gameObject, enemyClose, wepAttributes) > 33F){
+			// Only fires when it has ammo left and the hit chance is above 33 percent.
+			if(ammo > 0 && enemyClose != null && Combat.chanceToHit(gameObject, enemyClose, wepAttributes) > 33F){
 				float chance = Combat.chanceToHit(gameObject, enemyClose, wepAttributes);
 				float rand = Random.Range(0f, 100f);
 				bool hit = (rand <= chance);

@@ -79,7 +79,7 @@ public class XMLParser
                         mission.redAircraft.Add(go);
                     }
                     // In single-player missions the red aircraft count as already purchased.
-                    if (mission.mode == "Single")
+                    if (go != null && mission.mode == "Single")
                     {
                         mission.purchasedRedAircraft.Add(go);
                     }
@@ -149,9 +149,10 @@ public class XMLParser
 
     private GameObject instantiatePrefab(string name)
     {
-        // The instantiated object is logged and returned as null when missing. Callers skip null
+        // A missing prefab is logged and returned as null, not instantiated. Callers skip null
         // objects.
-        GameObject go = (GameObject)GameObject.Instantiate(Resources.Load(name));
+        Object prefab = Resources.Load(name);
+        GameObject go = prefab == null ? null : (GameObject)GameObject.Instantiate(prefab);
         if (go == null)
         {
             Debug.Log("Error attempting to load resource: " + name);

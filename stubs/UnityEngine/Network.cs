@@ -320,7 +320,9 @@ namespace UnityEngine
 						continue;
 					}
 					try {
-						m.Invoke (c, call);
+						// An RPC written as a coroutine runs as one, as Unity runs it.
+						object routine = m.Invoke (c, call);
+						if (routine is System.Collections.IEnumerator) ((MonoBehaviour)c).StartCoroutine ((System.Collections.IEnumerator)routine);
 					} catch (Exception e) {
 						Engine.Log (e);
 					}

@@ -1,4 +1,6 @@
+using System;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -96,13 +98,15 @@ public class CombatTests
 		Assert.True (Host.ScreenPoint (enemy.transform.position, out x, out y));
 		game.Run ("hover " + x + " " + y);
 		Assert.Contains ("Label \"73%\"", game.Run ("gui"));
-		game.Run ("clickon " + enemy.name, "frames 60");
+		// The selection is cleared while the fighter turns; the fighter still fires.
+		game.Run ("clickon " + enemy.name, "clickat -40 0", "frames 60");
+		Assert.Null (Game.State.getSelected ());
 		Assert.Equal (1, fighter.GetComponent<AircraftWeapons> ().ammo[0]);
 		Assert.True (enemy == null);
 		Assert.NotNull (GameObject.Find ("Explosion(Clone)"));
 		Assert.Contains ("Red Team Units Lost: 1", Game.State.getStats ());
 		Assert.Contains ("Blue Team Missiles Fired: 1", Game.State.getStats ());
-		Assert.Contains ("Button \"Gun\" (1025,600,62,57) disabled", game.Run ("gui"));
+		Assert.Contains ("Button \"Gun\" (1025,600,62,57) disabled", game.Run ("clickon " + fighter.name, "gui"));
 	}
 
 	[Fact]
@@ -135,6 +139,12 @@ public class CombatTests
 		Game.Place (near, 22, 38);
 		Game.Place (far, -40, -40);
 		Assert.Equal (hard, Mission.info.hardAi);
+		// Normal's AI fires any weapon that reaches, not only the first: here the gun is first.
+		if (!hard)
+			for (int i = 0; i < 2; i++) {
+				Array.Reverse (Game.Red (i).GetComponent<AircraftWeapons> ().weapons);
+				Array.Reverse (Game.Red (i).GetComponent<AircraftWeapons> ().ammo);
+			}
 		Vector3 redStart = Game.Red (1).transform.position;
 		game.Run ("clickon " + far.name, "press Move", "clickat -35 -35", "frames 120", "press End Turn");
 		Assert.True (game.Shows ("Please Wait"));
@@ -161,7 +171,15 @@ public class RuleTests
 		game.Run ("press End Turn", "frames 40");
 		Assert.True (enemy == null);
 		Assert.True (far != null);
-		Assert.Equal (9, GameObject.Find ("SAM Blue(Clone)").GetComponent<SAMShoot> ().ammo);
+		SAMShoot sam = GameObject.Find ("SAM Blue(Clone)").GetComponent<SAMShoot> ();
+		Assert.Equal (9, sam.ammo);
+		// With no ammo left it holds fire.
+		sam.ammo = 0;
+		game.Run ("until End Turn");
+		Game.Place (far, -20, -27);
+		game.Run ("press End Turn", "frames 40");
+		Assert.True (far != null);
+		Assert.Equal (0, sam.ammo);
 	}
 
 	[Fact]
@@ -229,6 +247,9 @@ public class EndTests
 		Assert.True (GameObject.FindWithTag ("WinBG").GetComponent<GUITexture> ().enabled);
 		Assert.Equal ("Win", GameObject.Find ("Results").GetComponent<AudioSource> ().clip.name);
 		game.Run ("press Main Menu", "frames 2", "press Single Player", "press Training Sortie", "press Start", "press Fighter", "press Buy", "press Start", "frames 5");
+		// The first battle's components no longer hear selection changes.
+		Delegate handlers = (Delegate)typeof (GameState).GetField ("OnSelectionChanged", BindingFlags.NonPublic | BindingFlags.Static).GetValue (null);
+		Assert.Equal (3, handlers.GetInvocationList ().Length);
 		GameObject fighter = Game.Blue (0);
 		game.Run ("clickon " + fighter.name, "press Move", "clickat -20 -10", "frames 150", "key F", "until End Turn 2000");
 		Assert.InRange (fighter.transform.position.z, -11, -9);

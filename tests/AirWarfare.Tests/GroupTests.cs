@@ -10,9 +10,14 @@ public class GroupTests
 	{
 		Game game = Game.Battle ("Training Sortie", false, "Fighter", "Tanker");
 		GameObject fighter = Game.Blue (0), tanker = Game.Blue (1);
-		Vector3 meeting = tanker.transform.position;
 		game.Run ("clickon " + fighter.name, "rclickon " + Game.Red (0).name, "frames 150");
 		Assert.Null (GameObject.Find ("Group Blue(Clone)"));
+		// A group ordered while the tanker flies, after its move, neither halts nor groups it.
+		game.Run ("clickon " + tanker.name, "press Move", "clickat -22 -16", "frames 30", "rclickon " + fighter.name, "frames 150");
+		Assert.InRange (Vector3.Distance (tanker.transform.position, new Vector3 (-22, 15, -16)), 0, 0.5f);
+		Assert.Null (GameObject.Find ("Group Blue(Clone)"));
+		Assert.Equal (0, Utilities.coroutinesRunning);
+		Vector3 meeting = tanker.transform.position;
 		game.Run ("clickon " + fighter.name, "rclickon " + tanker.name, "frames 150");
 		GameObject group = GameObject.Find ("Group Blue(Clone)");
 		Assert.Equal ("Air Group", group.tag);

@@ -1,3 +1,5 @@
+using System;
+using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -68,13 +70,11 @@ public class MenuTests
 		game.Run ("press Buy");
 		Assert.True (game.Shows ("1 Unit") && game.Shows ("Budget: $5 Million"));
 		game.Run ("press Buy");
-		Assert.True (game.Shows ("1 Unit"), "a buy the budget cannot pay is refused");
-		game.Run ("press Fighter", "press Buy");
-		Assert.True (game.Shows ("1 Unit") && game.Shows ("Budget: $2 Million"));
+		Assert.True (game.Shows ("2 Units") && game.Shows ("Budget: $0 Million"), "a buy of the whole budget is paid");
 		game.Run ("press Tanker", "press Buy");
-		Assert.True (game.Shows ("0 Units") && game.Shows ("Budget: $2 Million"));
-		game.Run ("press Fighter", "press Sell");
-		Assert.True (game.Shows ("0 Units") && game.Shows ("Budget: $5 Million"));
+		Assert.True (game.Shows ("0 Units") && game.Shows ("Budget: $0 Million"), "a buy the budget cannot pay is refused");
+		game.Run ("press Bomber", "press Sell");
+		Assert.True (game.Shows ("1 Unit") && game.Shows ("Budget: $5 Million"));
 		Assert.Single (Mission.info.purchasedBlueAircraft);
 		Assert.Contains ("Button \"Start\" (1170,660,100,50)\n", game.Run ("gui"));
 	}
@@ -100,6 +100,26 @@ public class MenuTests
 		Assert.Equal (new Vector3 (-25, 0, -25), GameObject.Find ("Camera Target").transform.position);
 		Assert.True (game.Shows ("End Turn"));
 		Assert.Null (state.getSelected ());
+	}
+
+	[Fact]
+	public void AMissionNamingAMissingPrefabIsPlayedWithoutIt ()
+	{
+		string file = Path.Combine (AppContext.BaseDirectory, "Resources", "SingleMissions", "missing.xml");
+		File.WriteAllText (file, File.ReadAllText (Path.Combine (AppContext.BaseDirectory, "Resources", "SingleMissions", "training.xml"))
+			.Replace ("Training Sortie", "Missing Parts").Replace ("<Budget>0</Budget>", "<Budget>0</Budget><Aircraft>Zeppelin Red</Aircraft>").Replace ("Command Blue", "Hangar Blue"));
+		try {
+			Game game = new Game ();
+			game.Run ("press Single Player");
+			Assert.Contains ("log: Error attempting to load resource: Prefabs/Blue/Ground/Hangar Blue", game.Log);
+			Assert.Contains ("log: Error attempting to load resource: Prefabs/Red/Air/Zeppelin Red", game.Log);
+			game.Run ("press Missing Parts", "press Start", "press Fighter", "press Buy", "press Start", "frames 5");
+			Assert.True (game.Shows ("End Turn"));
+			Assert.Equal (2, Game.State.getRedUnits ().Count);
+			Assert.Single (Game.State.getBlueBases ());
+		} finally {
+			File.Delete (file);
+		}
 	}
 
 	[Fact]

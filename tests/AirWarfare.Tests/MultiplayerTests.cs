@@ -3,6 +3,7 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
+using System.Xml;
 using UnityEngine;
 using Xunit;
 
@@ -47,6 +48,21 @@ public class MultiplayerTests
 	static int Aircraft (string world)
 	{
 		return Regex.Matches (world, @"^(Red|Blue)/Air/[^/]*/Model ", RegexOptions.Multiline).Count;
+	}
+
+	[Fact]
+	public void AMissionWithAnEmptyListIsSentAndReadBack ()
+	{
+		new Game ();
+		XmlDocument doc = new XmlDocument ();
+		doc.LoadXml (((TextAsset)Resources.Load ("MultiMissions/duel", typeof (TextAsset))).text);
+		MissionInfo sent = new XMLParser ().Parse (doc, "duel");
+		sent.redSams.Clear ();
+		MissionInfo read = Mission.getInfo (Mission.getSerialized (sent), Mission.getMap (sent));
+		Assert.Empty (read.redSams);
+		Assert.Equal (2, read.redBases.Count);
+		Assert.Single (read.blueSams);
+		Assert.Equal (3, read.redAircraft.Count);
 	}
 
 	[Fact]
