@@ -105,8 +105,8 @@ public class MenuTests
 	[Fact]
 	public void AMissionNamingAMissingPrefabIsPlayedWithoutIt ()
 	{
-		string file = Path.Combine (AppContext.BaseDirectory, "Resources", "SingleMissions", "missing.xml");
-		File.WriteAllText (file, File.ReadAllText (Path.Combine (AppContext.BaseDirectory, "Resources", "SingleMissions", "training.xml"))
+		string folder = Path.Combine (AppContext.BaseDirectory, "Resources", "SingleMissions"), file = Path.Combine (folder, "missing.xml");
+		File.WriteAllText (file, File.ReadAllText (Path.Combine (folder, "training.xml"))
 			.Replace ("Training Sortie", "Missing Parts").Replace ("<Budget>0</Budget>", "<Budget>0</Budget><Aircraft>Zeppelin Red</Aircraft>").Replace ("Command Blue", "Hangar Blue"));
 		try {
 			Game game = new Game ();
