@@ -111,10 +111,10 @@ public class AIControllerHard : MonoBehaviour {
 	// method to find all the planes that are within range of the AI units
 	void findNearbyPlanes() {
 		HashSet<GameObject> protoseenBlueUnits = new HashSet<GameObject>();
-		foreach (AIPlane AIPlane in AIUnits) {
+		foreach (AIPlane plane in AIUnits) {
 			foreach(GameObject blueUnit in blueUnits) {
 				//If Within Radar Range + movement range
-				if(Vector3.Distance(blueUnit.transform.position, AIPlane.getPlane().transform.position) <= (Utilities.milesToUnityUnits(AIPlane.getAttributes().radarRange)+ AIPlane.getAttributes().getRemainingRange())) {
+				if(Vector3.Distance(blueUnit.transform.position, plane.getPlane().transform.position) <= (Utilities.milesToUnityUnits(plane.getAttributes().radarRange)+ plane.getAttributes().getRemainingRange())) {
 					protoseenBlueUnits.Add(blueUnit);
 				}
 			}

@@ -414,13 +414,13 @@ public class BattleGUI : MonoBehaviour {
         {
             // Every layer except layer 8, so the ray hits units rather than the layer-8 surface
             // used by renderMoveCursor and Move.
-            int layerMask4 = 1 << 8;
-            layerMask4 = ~layerMask4;
+            int layerMask = 1 << 8;
+            layerMask = ~layerMask;
 
             RaycastHit hit;
             // Only visible enemies show a hit chance, so hidden units cannot be found by hovering
             // over them.
-            if (Physics.Raycast(Camera.main.ScreenPointToRay(Input.mousePosition), out hit, Mathf.Infinity, layerMask4) && hit.collider.gameObject.GetComponent<Attributes>().team != state.playerTeam && hit.collider.gameObject.GetComponent<Attributes>().isVisible)
+            if (Physics.Raycast(Camera.main.ScreenPointToRay(Input.mousePosition), out hit, Mathf.Infinity, layerMask) && hit.collider.gameObject.GetComponent<Attributes>().team != state.playerTeam && hit.collider.gameObject.GetComponent<Attributes>().isVisible)
             {
                 float chance = Combat.chanceToHit(selected, hit.transform.gameObject, weaponIndex);
                 // GUI y grows downward, so the mouse y is flipped; the label sits 20 px to the
@@ -527,10 +527,10 @@ public class BattleGUI : MonoBehaviour {
     {
         // Hits only layer 8, and only where the collider is tagged Map, so the move marker stays
         // on the ground at a fixed height of 0.05.
-        int layerMask4 = 1 << 8;
+        int layerMask = 1 << 8;
 
         RaycastHit hit;
-        if (Physics.Raycast(Camera.main.ScreenPointToRay(Input.mousePosition), out hit, Mathf.Infinity, layerMask4) && hit.collider.tag == "Map")
+        if (Physics.Raycast(Camera.main.ScreenPointToRay(Input.mousePosition), out hit, Mathf.Infinity, layerMask) && hit.collider.tag == "Map")
         {
             moveCursor.transform.position = new Vector3(hit.point.x, 0.05f, hit.point.z);
         }

@@ -529,9 +529,9 @@ public class InitializeMap : MonoBehaviour {
     /// </summary>
     private void LoadRedAircraft()
     {
-        AircraftAttributes[] AAIHMFAO = GameObject.FindObjectsOfType<AircraftAttributes>();
+        AircraftAttributes[] allAircraft = GameObject.FindObjectsOfType<AircraftAttributes>();
 
-        foreach (AircraftAttributes a in AAIHMFAO)
+        foreach (AircraftAttributes a in allAircraft)
         {
             GameObject current = a.gameObject;
 
@@ -546,9 +546,9 @@ public class InitializeMap : MonoBehaviour {
 
     private void LoadBlueAircraft()
     {
-        AircraftAttributes[] AAIHMFAO = GameObject.FindObjectsOfType<AircraftAttributes>();
+        AircraftAttributes[] allAircraft = GameObject.FindObjectsOfType<AircraftAttributes>();
 
-        foreach (AircraftAttributes a in AAIHMFAO)
+        foreach (AircraftAttributes a in allAircraft)
         {
             GameObject current = a.gameObject;
 
@@ -567,9 +567,9 @@ public class InitializeMap : MonoBehaviour {
     /// </summary>
     private void LoadRedGround()
     {
-        BaseAttributes[] Red = GameObject.FindObjectsOfType<BaseAttributes>();
+        BaseAttributes[] allGround = GameObject.FindObjectsOfType<BaseAttributes>();
 
-        foreach (BaseAttributes attr in Red)
+        foreach (BaseAttributes attr in allGround)
         {
             GameObject current = attr.gameObject;
 
@@ -587,9 +587,9 @@ public class InitializeMap : MonoBehaviour {
 
     private void LoadBlueGround()
     {
-        BaseAttributes[] Blue = GameObject.FindObjectsOfType<BaseAttributes>();
+        BaseAttributes[] allGround = GameObject.FindObjectsOfType<BaseAttributes>();
 
-        foreach (BaseAttributes attr in Blue)
+        foreach (BaseAttributes attr in allGround)
         {
             GameObject current = attr.gameObject;
 

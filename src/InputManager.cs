@@ -118,10 +118,10 @@ public class InputManager : MonoBehaviour {
 
     private void Move()
     {
-        int layerMask4 = 1 << 8;
+        int layerMask = 1 << 8;
 
         RaycastHit hit;
-        if (Physics.Raycast(Camera.main.ScreenPointToRay(Input.mousePosition), out hit, Mathf.Infinity, layerMask4) && hit.collider.tag == "Map")
+        if (Physics.Raycast(Camera.main.ScreenPointToRay(Input.mousePosition), out hit, Mathf.Infinity, layerMask) && hit.collider.tag == "Map")
         {
             mov.WaitAndFly(hit.point);
             mov.waitAndCheckFuel();

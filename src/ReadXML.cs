@@ -34,7 +34,7 @@ public class ReadXML : MonoBehaviour {
             xmlDoc.XmlResolver = null;
             xmlDoc.LoadXml(mitext.text);
             XmlNode node = xmlDoc.DocumentElement;
-            Mission1 mission = new Mission1();
+            XmlMission mission = new XmlMission();
 
             foreach (XmlNode values in node.ChildNodes)
             {
@@ -70,7 +70,7 @@ public class ReadXML : MonoBehaviour {
     /// <summary>
     /// Only logs each Red entry; xmlMission is left unchanged.
     /// </summary>
-    private void buildRedLists(XmlNode node, Mission1 xmlMission)
+    private void buildRedLists(XmlNode node, XmlMission xmlMission)
     {
         foreach (XmlNode entries in node.ChildNodes)
         {
@@ -94,7 +94,7 @@ public class ReadXML : MonoBehaviour {
     /// <summary>
     /// Only logs each Blue entry, like buildRedLists.
     /// </summary>
-    private void buildBlueLists(XmlNode node, Mission1 xmlMission)
+    private void buildBlueLists(XmlNode node, XmlMission xmlMission)
     {
         foreach (XmlNode entries in node.ChildNodes)
         {
@@ -126,7 +126,7 @@ public class ReadXML : MonoBehaviour {
 /// Mission data parsed from XML. Only title, description and mode are filled by ReadXML, and the
 /// ArrayList fields are never created.
 /// </summary>
-public class Mission1
+public class XmlMission
 {
     public string title;
     public string description;
