@@ -62,7 +62,7 @@ public class AIController : ScriptableObject {
 
 			//Determines if unit has a missile, and the first weapon that reaches
 			int weaponIndex = 0;
-			for(int i=0; i<(currentRed.GetComponent<AircraftWeapons>().weapons).Length; i++)
+			for(int i=0; i<currentRed.GetComponent<AircraftWeapons>().weapons.Length; i++)
 			{
 				if(!hasMissile && distance <= Utilities.milesToUnityUnits(currentRed.GetComponent<AircraftWeapons>().weapons[i].GetComponent<WeaponAttributes>().effectiveRange))
 				{

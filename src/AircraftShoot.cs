@@ -30,7 +30,7 @@ public class AircraftShoot : MonoBehaviour {
 		if(Vector3.Distance(transform.position, targetPos) > Utilities.milesToUnityUnits(weps.getWeaponRange(weaponIndex))){
 			return;
 		}
-		GameObject bullet = (GameObject)Instantiate((Object)weps.weapons[weaponIndex], transform.position, transform.rotation);
+		GameObject bullet = (GameObject)Instantiate(weps.weapons[weaponIndex], transform.position, transform.rotation);
 		bullet.GetComponent<WeaponAttributes>().team = aircraft.GetComponent<Attributes>().team;
 
 		//Rotate bullet's forward point towards target

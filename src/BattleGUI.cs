@@ -69,7 +69,7 @@ public class BattleGUI : MonoBehaviour {
         // Centre of the minimap square drawn 5 px from the right edge and 5 px from the bar top;
         // at barHeight 125 (size 115) on a 1280 px screen this is (1217, 62), in coordinates
         // relative to the bar group.
-        minimapCenter = new Vector2((float)(Screen.width - minimapSize - 5 + (minimapSize / 2)), (float)(5 + (minimapSize / 2)));
+        minimapCenter = new Vector2(Screen.width - minimapSize - 5 + (minimapSize / 2), 5 + (minimapSize / 2));
         buttonGridWidth = barHeight * 2;
         // The button grid sits just left of the minimap with 15 px of gaps; it is twice the bar
         // height wide, holding four columns of buttons.
@@ -548,12 +548,11 @@ public class BattleGUI : MonoBehaviour {
     }
     public bool overEndTurnButton(Vector2 pos)
     {
-        Vector2 endButtonPos2 = endButtonPos;
         // endButtonPos is in GUI coordinates with y downward, while pos comes from
         // Input.mousePosition with y upward; hence the flip using Screen.height.
-        if (pos.x < endButtonPos2.x + endButtonWidth && pos.x > endButtonPos2.x)
+        if (pos.x < endButtonPos.x + endButtonWidth && pos.x > endButtonPos.x)
         {
-            if (pos.y > Screen.height - (endButtonHeight + endButtonPos2.y))
+            if (pos.y > Screen.height - (endButtonHeight + endButtonPos.y))
             {
                 return true;
             }

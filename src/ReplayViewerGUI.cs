@@ -187,8 +187,6 @@ public class ReplayViewerGUI : MonoBehaviour {
 		
 		string[] replayPaths;
 		
-            replayPaths = Directory.GetFiles(savedGamesPath);
-
             // Returns bare file names, not full paths. Directory.GetFiles throws if the folder
             // does not exist.
             replayPaths = Directory.GetFiles(savedGamesPath).Select(path => Path.GetFileName(path)).ToArray();

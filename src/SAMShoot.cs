@@ -67,7 +67,7 @@ public class SAMShoot : MonoBehaviour {
 	public void shootAtTarget(GameObject target, bool hit){
 		ammo--;
 		//Instantiate bullet in the location of missile launcher, maintaining it's rotation
-		GameObject bullet = (GameObject)Instantiate((Object)weapon, transform.position, transform.rotation);
+		GameObject bullet = (GameObject)Instantiate(weapon, transform.position, transform.rotation);
 		bullet.GetComponent<WeaponAttributes>().team = gameObject.GetComponent<Attributes>().team;
 
 		//Rotate bullet's forward point towards target

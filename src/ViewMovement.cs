@@ -72,10 +72,9 @@ public class ViewMovement : MonoBehaviour
 		target.transform.Translate(transform.TransformDirection(Vector3.right * horizontal * translateSpeed * Time.deltaTime));
 		target.transform.Translate(vertAlignedRightVector * vertical * translateSpeed * Time.deltaTime);
 
-		Quaternion quaternion = Quaternion.Euler(y, x, 0f);
-		Vector3 vector = quaternion * new Vector3(0f, 0f, -distance) + target.position;
-		transform.rotation = quaternion;
-		transform.position = vector;
+		Quaternion rotation = Quaternion.Euler(y, x, 0f);
+		transform.rotation = rotation;
+		transform.position = rotation * new Vector3(0f, 0f, -distance) + target.position;
 	}
 
 	private void EdgeTranslate()
@@ -124,7 +123,7 @@ public class ViewMovement : MonoBehaviour
 
 	private void Rotate()
 	{
-		if ((bool)target && Input.GetMouseButton(1))
+		if (target && Input.GetMouseButton(1))
 		{
 			float mouseY = Input.GetAxis("Mouse Y");
 			x += Input.GetAxis("Mouse X") * xRotateSpeed * 0.02f;
@@ -141,31 +140,29 @@ public class ViewMovement : MonoBehaviour
 			{
 				distance = minDistance;
 			}
-			Quaternion quaternion = Quaternion.Euler(y, x, 0f);
-			Vector3 vector = quaternion * new Vector3(0f, 0f, 0f - distance) + target.position;
-			transform.rotation = quaternion;
-			transform.position = vector;
+			Quaternion rotation = Quaternion.Euler(y, x, 0f);
+			transform.rotation = rotation;
+			transform.position = rotation * new Vector3(0f, 0f, -distance) + target.position;
 		}
 	}
 
 	public void Init(float x, float y, float distance, Vector3 initPos)
 	{
-		if ((bool)target)
+		if (target)
 		{
 			target.position = initPos;
 			// Storing the angles lets later panning and orbiting keep this view.
 			this.x = x;
 			this.y = y;
-			Quaternion quaternion = Quaternion.Euler(y, x, 0f);
-			Vector3 vector = quaternion * new Vector3(0f, 0f, 0f - distance) + target.position;
-			transform.rotation = quaternion;
-			transform.position = vector;
+			Quaternion rotation = Quaternion.Euler(y, x, 0f);
+			transform.rotation = rotation;
+			transform.position = rotation * new Vector3(0f, 0f, -distance) + target.position;
 		}
 	}
 
 	public void moveToPos(Vector3 pos)
 	{
-		if ((bool)target)
+		if (target)
 		{
 			// The target keeps its own height, and only x and z follow pos.
 			Vector3 newPos = new Vector3(pos.x, target.transform.position.y, pos.z);
